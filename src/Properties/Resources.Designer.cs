@@ -1,0 +1,53 @@
+namespace StoreSettings.Properties;
+
+
+[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+internal class Resources
+{
+    private static global::System.Resources.ResourceManager resourceMan;
+    private static global::System.Globalization.CultureInfo resourceCulture;
+
+    internal Resources() { }
+
+    /// <summary>
+    ///   Returns the cached ResourceManager instance used by this class.
+    /// </summary>
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("StoreSettings.Properties.Resources", typeof(Resources).Assembly);
+                resourceMan = temp;
+            }
+            return resourceMan;
+        }
+    }
+
+    /// <summary>
+    ///   Overrides the current thread's CurrentUICulture property for all
+    ///   resource lookups using this strongly typed resource class.
+    /// </summary>
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal static global::System.Globalization.CultureInfo Culture {
+        get { return resourceCulture; }
+        set { resourceCulture = value; }
+    }
+
+    internal static string ApiV2CommonPrinter {
+        get {
+            return ResourceManager.GetString("ApiV2CommonPrinter", resourceCulture);
+        }
+    }
+
+    internal static string FindPrinters {
+        get {
+            return ResourceManager.GetString("FindPrinters", resourceCulture);
+        }
+    }
+
+    internal static string PrintersAreNotFound {
+        get {
+            return ResourceManager.GetString("PrintersAreNotFound", resourceCulture);
+        }
+    }
+}

@@ -16,13 +16,15 @@ public static class Settings
     }
     static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "KTCommon", "Settings.json");
     static Values Load() {
-        return File.Exists(FilePath) ? JsonConvert.DeserializeObject<Values>(File.ReadAllText(FilePath)) : new Values();
+        string path = FilePath;
+        return File.Exists(path) ? JsonConvert.DeserializeObject<Values>(File.ReadAllText(path)) : new Values();
     }
     static void Save(Action<Values> change) {
         Values values = Load();
         change(values);
-        Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-        File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+        string path = FilePath;
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, JsonConvert.SerializeObject(values, Formatting.Indented));
     }
     public static string Server { get => Load().Server; set => Save(v => v.Server = value); }
     public static string Port { get => Load().Port; set => Save(v => v.Port = value); }

@@ -84,7 +84,6 @@ public class OptionsForm : Form
             // Only a literal IP address passes; a host name fails to parse and cancels validation,
             // keeping focus in this box.
             System.Net.IPAddress.Parse(((TextBox)sender).Text);
-            textBoxPort.Focus();
         }
         catch (Exception) {
             e.Cancel = true;

@@ -5,9 +5,9 @@ namespace StoreSettings;
 internal static class Program
 {
     /// <summary>
-    /// The form runs on a multithreaded apartment thread rather than the usual STA.
+    /// The form runs on a single-threaded apartment thread, as Windows Forms needs.
     /// </summary>
-    [MTAThread]
+    [STAThread]
     static void Main() {
         Application.Run(new OptionsForm());
     }

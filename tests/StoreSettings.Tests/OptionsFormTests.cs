@@ -139,11 +139,11 @@ public class OptionsFormTests
     public void ServerCheckPassesOnlyIpAddress() {
         var form = Open();
         var server = Find<TextBox>(form, "textBoxServer");
-        var port = Find<TextBox>(form, "textBoxPort");
-        Leave(server, "store.local", Find<Button>(form, "buttonGetPrinters"));
+        var getPrinters = Find<Button>(form, "buttonGetPrinters");
+        Leave(server, "store.local", getPrinters);
         Assert.True(server.Focused);
-        Leave(server, "127.0.0.1", Find<Button>(form, "buttonGetPrinters"));
-        Assert.True(port.Focused);
+        Leave(server, "127.0.0.1", getPrinters);
+        Assert.True(getPrinters.Focused);
         form.Dispose();
     }
 

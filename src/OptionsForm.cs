@@ -46,11 +46,11 @@ public class OptionsForm : Form
     /// </summary>
     public string[] GetPrinters(Action<string[]> onResultCallback) {
         string uri = new KTCommon.UrlBuilder(new string[] { Properties.Resources.ApiV2CommonPrinter }).ToString();
-        var s = dataFetcher.Get<string[]>(uri);
+        var printers = dataFetcher.Get<string[]>(uri);
         if (onResultCallback != null) {
-            onResultCallback.Invoke(s);
+            onResultCallback.Invoke(printers);
         }
-        return s;
+        return printers;
     }
     private void buttonOK_Click(object sender, EventArgs e) {
         KTCommon.Settings.Server = textBoxServer.Text;
@@ -68,10 +68,10 @@ public class OptionsForm : Form
     }
     private void textBoxPort_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
         try {
-            int num = int.Parse(((TextBox)sender).Text);
+            int port = int.Parse(((TextBox)sender).Text);
             // Out-of-range ports such as 0 or 70000 quietly revert to the saved setting, but text
             // that fails to parse cancels validation and keeps focus here.
-            if (num <= 0 || num > 65535) {
+            if (port <= 0 || port > 65535) {
                 ((TextBox)sender).Text = KTCommon.Settings.Port;
             }
         }

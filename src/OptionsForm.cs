@@ -71,7 +71,7 @@ public class OptionsForm : Form
             int port = int.Parse(((TextBox)sender).Text);
             // Out-of-range ports such as 0 or 70000 quietly revert to the saved setting, but text
             // that fails to parse cancels validation and keeps focus here.
-            if (port <= 0 || port > 65535) {
+            if (port <= 0 || port > System.Net.IPEndPoint.MaxPort) {
                 ((TextBox)sender).Text = KTCommon.Settings.Port;
             }
         }
